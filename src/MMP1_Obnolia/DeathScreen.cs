@@ -31,7 +31,7 @@ namespace MMP1_Obnolia
             Button resetButton = new Button(game, "TRY AGAIN", new Vector2(centerX, startButtonPositionY), opacity: 0.7f, scale: 0.5f);
             resetButton.OnClick += RestartButtonClick;
             menuButton.OnClick += MenuButtonClick;
-            this.GameObjects.Add(new StaticInterfaceElement(this.game, new Vector2(game.DefaultWidth / 2, game.DefaultHeight / 2), "UI/Death_Text", inOutSpeed: 0.02f, scale: 0.5f));
+            this.GameObjects.Add(new StaticInterfaceElement(this.game, new Vector2(game.DefaultWidth / 2, game.DefaultHeight / 2), "UI/Death_Text", fadeInSpeed: 0.02f, scale: 0.5f));
             this.GameObjects.Add(resetButton);
             this.GameObjects.Add(menuButton);
         }

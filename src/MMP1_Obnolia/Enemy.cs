@@ -21,7 +21,7 @@ namespace MMP1_Obnolia
 
         public Enemy(BrandedByDeath game, Vector2 position, float maxHealth, float attackDamage, float scale = 1f) : base(game, position, scale)
         {
-            this.healthBar = new EnergyBar(this.game, color: Color.Red, textureString: "UI/Enemy_HealthBar", new Vector2(game.DefaultWidth / 2, game.DefaultHeight - 40), fillOrigin: EnergyBar.FillOrigin.LEFT, scale: 0.5f, valueIncreasePer1000Ms: 1, fillOpacity: 0.7f);
+            this.healthBar = new EnergyBar(this.game, color: Color.Red, healthBarContentString: "UI/Enemy_HealthBar", new Vector2(game.DefaultWidth / 2, game.DefaultHeight - 40), origin: EnergyBar.FillOrigin.LEFT, scale: 0.5f, foregroundOpacity: 0.7f);
             this.maxHealth = maxHealth;
             this.curHealth = maxHealth;
             this.AttackDamage = attackDamage;
