@@ -61,6 +61,10 @@ namespace MMP1_Obnolia
         public override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
+            if (game.CurrentScene != this)
+            {
+                return;
+            }
             if (!introStarted)
             {
                 introDuration = (float)battleThemeIntro.Duration.TotalMilliseconds;
