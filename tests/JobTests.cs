@@ -13,14 +13,6 @@ namespace MMP1_Obnolia.Tests
     /// <summary>One test for each job in JOBS.md, through the real game.</summary>
     public class JobTests
     {
-        private static BrandedByDeath StartBattle()
-        {
-            BrandedByDeath game = Play.Start();
-            game.Click("PLAY");
-            game.RunOneFrame();
-            return game;
-        }
-
         [Fact]
         public void StartOpensTheTitleScreenWithItsButtonsLogoAndSong()
         {
@@ -37,7 +29,7 @@ namespace MMP1_Obnolia.Tests
         [Fact]
         public void PlayStartsTheBattleWithBothFightersAndTheThemeIntroThenItsLoop()
         {
-            using BrandedByDeath game = StartBattle();
+            using BrandedByDeath game = Play.StartBattle();
             Colosseum battle = Assert.IsType<Colosseum>(game.CurrentScene);
 
             Assert.Equal(100, game.Find<Player>().HealthBar.FillPercent);
@@ -52,7 +44,7 @@ namespace MMP1_Obnolia.Tests
         [Fact]
         public void KnightRollsWithoutHitboxRegainsStaminaRunsAndLandsChainedAttacks()
         {
-            using BrandedByDeath game = StartBattle();
+            using BrandedByDeath game = Play.StartBattle();
             Player player = game.Find<Player>();
             Troll troll = game.Find<Troll>();
             EnergyBar stamina = Play.Get<EnergyBar>(player, "staminaBar");
@@ -83,7 +75,7 @@ namespace MMP1_Obnolia.Tests
         [Fact]
         public void TrollWalksUpHitsOncePerSwingBacksOffAndStaggersWhenHit()
         {
-            using BrandedByDeath game = StartBattle();
+            using BrandedByDeath game = Play.StartBattle();
             Player player = game.Find<Player>();
             Troll troll = game.Find<Troll>();
             float start = troll.Position.X;
@@ -104,7 +96,7 @@ namespace MMP1_Obnolia.Tests
         [InlineData(true, "UI/Victory_Text_1")]
         public void TrollDeathLoadsTheVictoryScreenWhoseMainMenuReturnsToTheTitle(bool hurt, string victoryText)
         {
-            using BrandedByDeath game = StartBattle();
+            using BrandedByDeath game = Play.StartBattle();
             if (hurt)
             {
                 game.Find<Player>().TakeDamage(10);
@@ -122,7 +114,7 @@ namespace MMP1_Obnolia.Tests
         [Fact]
         public void KnightDeathPastTheIntroSilencesTheBattleAndTheDeathScreenOffersTryAgainAndMainMenu()
         {
-            using BrandedByDeath game = StartBattle();
+            using BrandedByDeath game = Play.StartBattle();
             Colosseum battle = (Colosseum)game.CurrentScene;
             game.FramesUntil(() => battle.SoundEffects[1].State == SoundState.Playing);
 
@@ -164,7 +156,7 @@ namespace MMP1_Obnolia.Tests
             Assert.Equal(game.VolumePercent / 100f, MediaPlayer.Volume);
             Assert.Equal(game.VolumePercent + "%", Play.Get<string>(volume, "percentageString"));
 
-            Button back = game.CurrentScene.GameObjects.OfType<Button>().Single(b => b.Text == "BACK");
+            Button back = game.Button("BACK");
             int width = Play.Get<Rectangle>(back, "clickBox").Width;
             game.Click("FULLSCREEN");
             Assert.True(game.IsFullscreen);

@@ -41,6 +41,14 @@ namespace MMP1_Obnolia.Tests
             return game;
         }
 
+        public static BrandedByDeath StartBattle()
+        {
+            BrandedByDeath game = Start();
+            game.Click("PLAY");
+            game.RunOneFrame();
+            return game;
+        }
+
         public static void Frames(this BrandedByDeath game, int count)
         {
             for (int i = 0; i < count; i++)
@@ -61,11 +69,13 @@ namespace MMP1_Obnolia.Tests
         /// <summary>Raises the OnClick event of the current scene's button with this text, as the button does.</summary>
         public static void Click(this BrandedByDeath game, string text)
         {
-            Button button = game.CurrentScene.GameObjects.OfType<Button>().Single(b => b.Text == text);
+            Button button = game.Button(text);
             ((EventHandler)Get<Delegate>(button, "OnClick")).Invoke(button, EventArgs.Empty);
         }
 
         public static T Find<T>(this BrandedByDeath game) => game.CurrentScene.GameObjects.OfType<T>().Single();
+
+        public static Button Button(this BrandedByDeath game, string text) => game.CurrentScene.GameObjects.OfType<Button>().Single(b => b.Text == text);
 
         /// <summary>Sets the keys that MonoGame's Keyboard reports as held.</summary>
         public static void Keys(params Keys[] keys)

@@ -34,9 +34,7 @@ namespace MMP1_Obnolia.Tests
         [Fact]
         public void BlockedHitsCountTheShieldDownInRomanNumeralsToASlashAndThenTheShieldBreaks()
         {
-            using BrandedByDeath game = Play.Start();
-            game.Click("PLAY");
-            game.RunOneFrame();
+            using BrandedByDeath game = Play.StartBattle();
             Player player = game.Find<Player>();
             ShieldCounter shield = Play.Get<ShieldCounter>(player, "shieldCounter");
 
