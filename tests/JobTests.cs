@@ -73,7 +73,7 @@ namespace MMP1_Obnolia.Tests
         }
 
         [Fact]
-        public void TrollWalksUpHitsOncePerSwingBacksOffAndStaggersWhenHit()
+        public void TrollWalksUpHitsOncePerSwingBacksOffStaggersWhenHitAndDiesEvenMidSwing()
         {
             using BrandedByDeath game = Play.StartBattle();
             Player player = game.Find<Player>();
@@ -89,6 +89,10 @@ namespace MMP1_Obnolia.Tests
 
             troll.TakeDamage(player.AttackDamage);
             Assert.Same(Play.Get<Texture2D>(troll, "takeDamageTexture"), Play.Get<AnimatedSprite>(troll, "trollAnimation").Texture);
+
+            game.FramesUntil(() => troll.AttackHitbox != Rectangle.Empty);
+            troll.TakeDamage(1000);
+            game.FramesUntil(() => game.CurrentScene is VictoryScreen);
         }
 
         [Theory]

@@ -55,11 +55,12 @@ namespace MMP1_Obnolia.Tests
         }
 
         [Fact]
-        public void OneTimeSequenceCannotBeInterruptedAndReturnsToThePreviousTextureForwardAndReversed()
+        public void OneTimeSequenceIsInterruptedOnlyByForceAndReturnsToTheTextureBeforeItForwardAndReversed()
         {
             using BrandedByDeath game = Play.Start();
             Texture2D idle = game.Content.Load<Texture2D>("Sprites/Knight/Knight_Idle");
             Texture2D roll = game.Content.Load<Texture2D>("Sprites/Knight/Knight_Roll");
+            Texture2D death = game.Content.Load<Texture2D>("Sprites/Knight/Knight_Death");
             foreach (bool reversed in new[] { false, true })
             {
                 AnimatedSprite sprite = new AnimatedSprite(idle, 15) { IsReversed = reversed };
@@ -74,6 +75,15 @@ namespace MMP1_Obnolia.Tests
                 Assert.False(sprite.SequencePlaying);
                 Assert.Same(idle, sprite.Texture);
                 Assert.Equal(15, sprite.Frames);
+
+                sprite.PlayOnce(roll, 11);
+                sprite.PlayOnce(death, 12, true);
+                Assert.Same(death, sprite.Texture);
+                for (int update = 0; update < 100 && sprite.SequencePlaying; update++)
+                {
+                    sprite.Update();
+                }
+                Assert.Same(idle, sprite.Texture);
             }
         }
     }

@@ -179,7 +179,7 @@ namespace MMP1_Obnolia
         public override void TakeDamage(float damage)
         {
             base.TakeDamage(damage);
-            if (!ActionIsAllowed(TrollAction.TAKE_DAMAGE))
+            if (!ActionIsAllowed(TrollAction.TAKE_DAMAGE) && !IsDead())
                 return;
 
             if (!IsDead())

@@ -180,8 +180,11 @@ namespace MMP1_Obnolia
         {
             if (!forceChange && this.SequencePlaying) return;        //Returns early if an animation sequence is already being played
 
-            this.lastTexture = this.Texture;            //Saves the current texture in a variable to be reverted to after the animation sequence
-            this.lastFrames = this.Frames;              //Saves the current amount of frames in a variable to be reverted to after the animation sequence
+            if (!this.SequencePlaying)                  //Keeps the texture from before an interrupted animation sequence
+            {
+                this.lastTexture = this.Texture;            //Saves the current texture in a variable to be reverted to after the animation sequence
+                this.lastFrames = this.Frames;              //Saves the current amount of frames in a variable to be reverted to after the animation sequence
+            }
             this.ChangeTexture(texture, frames, forceChange);    //Changes the animation texture to the one of the one-time animation sequence
             this.SequencePlaying = true;                          //Sets the one-time animation sequence boolean to true
         }
