@@ -26,17 +26,17 @@ namespace MMP1_Obnolia
         public override void Initialize()
         {
             //Calculates the position of the player
-            float playerPositionOnXAxis = this.game.DefaultHeight * 0.775f;
+            float playerPositionOnYAxis = this.game.DefaultHeight * 0.775f;
             float playerCenterSpawnDistance = this.game.DefaultWidth * 0.3f;
 
             //Calculates the position of the enemy
             float enemyCenterSpawnDistance = this.game.DefaultWidth * 0.7f;
 
-            this.player = new Player(game, new Vector2(playerCenterSpawnDistance, playerPositionOnXAxis), 2.5f);
-            this.enemy = new Troll(game, new Vector2(enemyCenterSpawnDistance, playerPositionOnXAxis), 1000, 30f, 2.5f);
+            this.player = new Player(game, new Vector2(playerCenterSpawnDistance, playerPositionOnYAxis), 2.5f);
+            this.enemy = new Troll(game, new Vector2(enemyCenterSpawnDistance, playerPositionOnYAxis), 1000, 30f, 2.5f);
 
-            this.GameObjects.Add((GameObject)this.enemy);
-            this.GameObjects.Add((GameObject)this.player);
+            this.GameObjects.Add(this.enemy);
+            this.GameObjects.Add(this.player);
 
             this.damageHandler = new DamageHandler(player: player, enemy: this.enemy);
 

@@ -69,7 +69,7 @@ namespace MMP1_Obnolia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void PlayButtonClick(object? sender, EventArgs e)
+        private void PlayButtonClick(object sender, EventArgs e)
         {
             MediaPlayer.Stop();
             game.LoadScene(new Colosseum(game));
@@ -80,12 +80,12 @@ namespace MMP1_Obnolia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void OptionsButtonClick(object? sender, EventArgs e)
+        private void OptionsButtonClick(object sender, EventArgs e)
         {
             game.LoadScene(new OptionScreen(game));
         }
 
-        private void CreditsButtonClick(object? sender, EventArgs e)
+        private void CreditsButtonClick(object sender, EventArgs e)
         {
             if (File.Exists("Credits.txt"))
             {
@@ -113,7 +113,7 @@ namespace MMP1_Obnolia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ExitButtonClick(object? sender, EventArgs e)
+        private void ExitButtonClick(object sender, EventArgs e)
         {
             game.Exit();
         }

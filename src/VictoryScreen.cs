@@ -23,7 +23,7 @@ namespace MMP1_Obnolia
 
         public override void Initialize()
         {
-            float buttonHorizontalCenter = game.DefaultWidth / 2f, buttonVerticalCenter = game.DefaultHeight / 2f;
+            float buttonHorizontalCenter = game.DefaultWidth / 2f;
 
             Button backToMainMenuButton = new Button(game, "MAIN MENU", new Vector2(buttonHorizontalCenter,
                 game.DefaultHeight - 180), 1f, 1f, 0.7f, 0.5f, "UI/Button");
@@ -41,7 +41,7 @@ namespace MMP1_Obnolia
             MediaPlayer.Play(victoryScreenBGM);
         }
 
-        private void MenuButtonClick(object? sender, EventArgs e)
+        private void MenuButtonClick(object sender, EventArgs e)
         {
             MediaPlayer.Stop();
             game.LoadScene(new TitleScreen(game));
