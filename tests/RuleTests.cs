@@ -68,10 +68,7 @@ namespace MMP1_Obnolia.Tests
                 sprite.ChangeTexture(idle, 15);
                 Assert.Same(roll, sprite.Texture);
 
-                for (int update = 0; update < 100 && sprite.SequencePlaying; update++)
-                {
-                    sprite.Update();
-                }
+                PlayToTheEnd(sprite);
                 Assert.False(sprite.SequencePlaying);
                 Assert.Same(idle, sprite.Texture);
                 Assert.Equal(15, sprite.Frames);
@@ -79,11 +76,16 @@ namespace MMP1_Obnolia.Tests
                 sprite.PlayOnce(roll, 11);
                 sprite.PlayOnce(death, 12, true);
                 Assert.Same(death, sprite.Texture);
+                PlayToTheEnd(sprite);
+                Assert.Same(idle, sprite.Texture);
+            }
+
+            static void PlayToTheEnd(AnimatedSprite sprite)
+            {
                 for (int update = 0; update < 100 && sprite.SequencePlaying; update++)
                 {
                     sprite.Update();
                 }
-                Assert.Same(idle, sprite.Texture);
             }
         }
     }
